@@ -85,7 +85,8 @@ namespace LANRINIX.EasySearchEngine.Tests {
 		}
 
 		/// <summary>
-		/// Each pair is a search type and the inner XML of its Connection element.
+		/// Each pair is a search type and the rest of its Connection element after "&lt;Connection ":
+		/// its attributes, then "&gt;" and its children.
 		/// </summary>
 		public static Engine Engine(params string[] typeAndConnection) {
 			string folder = Folder();
