@@ -108,11 +108,9 @@ namespace LANRINIX.EasySearchEngine {
 		}
 
 		private void search_SearchCompleted(object sender, SearchCompleteEventArgs args) {
-			try {
-				// Throws if no one subscribed. That exception and any thrown by subscribers are
-				// swallowed, so handler failures never reach the caller.
+			// A subscriber's exception reaches the caller of StartSearch.
+			if (this.SearchComplete != null) {
 				this.SearchComplete(this, args);
-			} catch (Exception){
 			}
 		}
 

@@ -194,12 +194,14 @@ namespace LANRINIX.EasySearchEngine {
 			string xpath = @"//Definitions/Definition[@Type=" + XPathLiteral(_searchType) + "]/Connection/Parameters";
 			XmlNode pNode = _searchDefinitions.SelectSingleNode(xpath);
 			if (pNode != null){
-				// Comment or whitespace children have a null Attributes collection, and iterating
-				// it throws, which becomes a SearchDefinitionsException.
 				XmlNodeList pNodeList = pNode.ChildNodes;
 				try {
 					Parameter parameter;
 					foreach (XmlNode n in pNodeList) {
+						// Comments and other non-element children define no parameter.
+						if (n.NodeType != XmlNodeType.Element) {
+							continue;
+						}
 						parameter = new Parameter();
 						XmlAttributeCollection pAtts = n.Attributes;
 						foreach (XmlAttribute att in pAtts) {
@@ -275,15 +277,19 @@ namespace LANRINIX.EasySearchEngine {
 		}
 
 		private void OnSearchCompleted(XmlDocument results) {
-			try {
+			// A handler's exception reaches the caller of Start.
+			if (SearchCompleted != null) {
 				SearchCompleteEventArgs args = new SearchCompleteEventArgs(results);
 				SearchCompleted(this, args);
-			} catch (Exception){
 			}
 		}
 
 		public void Dispose() {
-			connection.Close();
+			// Nothing to close when the definitions never loaded, no connector was created, or
+			// Dispose already ran.
+			if (connection != null && connection.DataConnector != null) {
+				connection.Close();
+			}
 			connection = null;
 			_searchDefinitions = null;
 		}

@@ -14,7 +14,7 @@ namespace LANRINIX.EasySearchEngine.Tests {
 		[Fact]
 		public void SearchHandsConnectorSettingsAndParametersAndRaisesItsResults() {
 			Engine engine = Definitions.Engine("people",
-				"ConnectorType='recording' Server='srv' Database='db' UserID='usr' Password='pwd' Application='app' Command='FindPeople' commandType='StoredProcedure'><Parameters>" +
+				"ConnectorType='recording' Server='srv' Database='db' UserID='usr' Password='pwd' Application='app' Command='FindPeople' commandType='StoredProcedure'><Parameters><!-- who to find -->" +
 				"<Parameter parameterName='@name' parameterType='varchar' maxLength='50' isRequired='true' direction='in' queryStringName='name' />" +
 				"<Parameter parameterName='@city' parameterType='char' maxLength='20' isRequired='false' direction='both' queryStringName='city' />" +
 				"</Parameters>");
