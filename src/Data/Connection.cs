@@ -255,7 +255,7 @@ namespace LANRINIX.EasySearchEngine.Data {
 		private string _application;
 		private string _command;
 		private CommandType _commandType;
-		private int _connectionTimeout;
+		private int _commandTimeout;
 		private ReturnType _returnType;
 
 		//********************
@@ -327,10 +327,10 @@ namespace LANRINIX.EasySearchEngine.Data {
 
 		public int CommandTimeout {
 			get {
-				return _connectionTimeout;
+				return _commandTimeout;
 			}
 			set {
-				_connectionTimeout = value;
+				_commandTimeout = value;
 			}
 		}
 
