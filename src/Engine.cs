@@ -21,7 +21,7 @@ namespace LANRINIX.EasySearchEngine {
 			}
 		}
 
-		public string SearchDefinitonPath {
+		public string SearchDefinitionPath {
 			get {
 				return _searchDefinitionPath;
 			}
@@ -70,7 +70,7 @@ namespace LANRINIX.EasySearchEngine {
 			search.SearchCompleted += new SearchCompleteHandler(search_SearchCompleted);
 			engineInfo = new EngineInfo();
 			engineInfo.ConnectorDefinitionPath = dataSourceDefinitionsPath;
-			engineInfo.SearchDefinitonPath = searchDefinitionsPath;
+			engineInfo.SearchDefinitionPath = searchDefinitionsPath;
 		}
 
 		//********************
@@ -93,7 +93,7 @@ namespace LANRINIX.EasySearchEngine {
 				// Both definition files are reloaded on every search, so changes to them take
 				// effect on the next call.
 				search.LoadConnectionDefinitions(engineInfo.ConnectorDefinitionPath);
-				search.LoadSearchDefinitions(engineInfo.SearchDefinitonPath);
+				search.LoadSearchDefinitions(engineInfo.SearchDefinitionPath);
 				search.SearchType = engineInfo.SearchType;
 				search.SearchParameters = engineInfo.SearchParameters;
 				search.Start();
