@@ -143,19 +143,19 @@ namespace LANRINIX.EasySearchEngine.Data {
 		public void Open () {
 			// Slot 0 holds the count of meaningful slots: 1 means only the connection data is set,
 			// 2 means the connector's child nodes are in slot 2 as well.
-			Object[] Parameters = new Object[3];
-			Parameters[1] = _connectionData;
+			Object[] dataSourceParameters = new Object[3];
+			dataSourceParameters[1] = _connectionData;
 			if (_connectorUserNode != null){
-				Parameters[2] = _connectorUserNode;
-				Parameters[0] = 2;
+				dataSourceParameters[2] = _connectorUserNode;
+				dataSourceParameters[0] = 2;
 			} else {
-				Parameters[0] = 1;
+				dataSourceParameters[0] = 1;
 			}
 			// The back-reference is set before opening so the connector can read these properties
 			// during OpenConnection.
 			_connector.connection = this;
 			try {
-				_connector.OpenConnection(Parameters);
+				_connector.OpenConnection(dataSourceParameters);
 			} catch (DataSourceConnectorException dsce) {
 				throw dsce;
 			}
