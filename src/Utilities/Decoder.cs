@@ -5,9 +5,7 @@ namespace LANRINIX.EasySearchEngine.Utilities {
 	public class Decoder {
 		public static string Decode(string Value) {
 			// Builds a throwaway HttpApplication only to reach HtmlDecode.
-			HttpApplication hA = new HttpApplication();
-			HttpServerUtility tmp = hA.Server;
-			return tmp.HtmlDecode(Value);
+			return new HttpApplication().Server.HtmlDecode(Value);
 		}
 	}
 }
