@@ -226,10 +226,8 @@ namespace LANRINIX.EasySearchEngine {
 									xpath = @"//QueryString/Pair[@name='" + parameter.SearchTerm + "']/@value";
 									XmlNode qsNode = SearchStringXml.SelectSingleNode(xpath);
 									if (qsNode == null) {
-										// Skips the remaining attributes of this parameter when
-										// the query string lacks the value. Attributes after
-										// queryStringName are never read, but the parameter is
-										// still added.
+										// The query string lacks the value: SearchValue stays
+										// empty and the next attribute is read.
 										continue;
 									}
 									parameter.SearchValue = qsNode.Value;
